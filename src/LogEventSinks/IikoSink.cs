@@ -1,0 +1,42 @@
+using System;
+using Serilog.Core;
+using Serilog.Events;
+
+namespace Plugin.LogEventSinks
+{
+    public class IikoSink : ILogEventSink
+    {
+        private readonly IFormatProvider _formatProvider;
+
+        public IikoSink(IFormatProvider formatProvider)
+        {
+            _formatProvider = formatProvider;
+        }
+
+        /// <summary>
+        /// Only Error and Information keep their own level; every other level, including Fatal,
+        /// Debug and Verbose, is written to the till log as a warning.
+        /// </summary>
+        public void Emit(LogEvent logEvent)
+        {
+            var renderMessage = logEvent.RenderMessage(_formatProvider);
+            // The exception is passed to the till log only for Error events.
+            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            {
+                Resto.Front.Api.PluginContext.Log.Error(renderMessage, logEvent.Exception);
+            }
+            else if (logEvent.Level == LogEventLevel.Error)
+            {
+                Resto.Front.Api.PluginContext.Log.Error(renderMessage);
+            }
+            else if (logEvent.Level == LogEventLevel.Information)
+            {
+                Resto.Front.Api.PluginContext.Log.Info(renderMessage);
+            }
+            else
+            {
+                Resto.Front.Api.PluginContext.Log.Warn(renderMessage);
+            }
+        }
+    }
+}
