@@ -1,0 +1,20 @@
+using Serilog;
+
+namespace Plugin.SailPlay
+{
+    /// <summary>
+    /// Контекст модуля лояльности
+    /// </summary>
+    public static class PluginContext
+    {
+        /// <summary>
+        /// The loyalty module's logger, so it is set up after the Serilog logger is configured.
+        /// </summary>
+        public static ILogger Log { get; private set; }
+
+        public static void Initialize()
+        {
+            Log = Serilog.Log.ForContext(typeof(Main));
+        }
+    }
+}
