@@ -8,7 +8,7 @@ namespace Plugin.SailPlay
     public static class PluginContext
     {
         /// <summary>
-        /// The loyalty module's logger, so it is set up after the Serilog logger is configured.
+        /// The loyalty module's logger, taken from the Serilog logger, which must be configured first.
         /// </summary>
         public static ILogger Log { get; private set; }
 
