@@ -48,7 +48,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TillLogKeepsOnlyErrorAndInformationLevels()
+        public void TillLogWritesFatalAsErrorAndKeepsItsException()
         {
             using (Start())
             {
@@ -58,14 +58,14 @@ namespace Tests
                 Log.Error("without exception");
                 Log.Information("information");
                 Log.Warning("warning");
-                Log.Fatal("fatal");
+                Log.Fatal(exception, "fatal");
                 Assert.Equal(new[]
                 {
                     $"ERROR with exception {exception}",
                     "ERROR without exception",
                     "INFO information",
                     "WARN warning",
-                    "WARN fatal",
+                    $"ERROR fatal {exception}",
                 }, TakeTillLog());
             }
         }

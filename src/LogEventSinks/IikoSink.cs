@@ -14,18 +14,18 @@ namespace Plugin.LogEventSinks
         }
 
         /// <summary>
-        /// Only Error and Information keep their own level; every other level, including Fatal,
-        /// Debug and Verbose, is written to the till log as a warning.
+        /// Error and Fatal are written to the till log as errors and Information keeps its level;
+        /// every other level, including Debug and Verbose, is written as a warning.
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
             var renderMessage = logEvent.RenderMessage(_formatProvider);
-            // The exception is passed to the till log only for Error events.
-            if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+            // The exception is passed to the till log only for Error and Fatal events.
+            if (logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
             {
                 Resto.Front.Api.PluginContext.Log.Error(renderMessage, logEvent.Exception);
             }
-            else if (logEvent.Level == LogEventLevel.Error)
+            else if (logEvent.Level >= LogEventLevel.Error)
             {
                 Resto.Front.Api.PluginContext.Log.Error(renderMessage);
             }
