@@ -35,7 +35,7 @@ namespace Plugin
                 // The logger and the loyalty context are set up before Main.Run so that anything
                 // Run logs reaches both sinks.
                 InitializeComponents();
-                Awesome.Iiko.ViewSession.ViewSession.Initialize();
+                ViewSession.Initialize();
                 Main.Run(subscriptions, Consts.ProjectName, Consts.ReleaseType, Consts.ReleaseVersion);
                 Log.Warning("Start project:{ProjectName}, version:{ReleaseVersion}, env:{ReleaseType}", Consts.ProjectName, Consts.ReleaseVersion, Consts.ReleaseType);
             }
