@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Resources;
 using Awesome.Iiko.ViewSession;
 using Plugin.Extensions;
 using Resto.Front.Api;
